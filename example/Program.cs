@@ -5,6 +5,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using static Scenes;
 using Object = UnityEngine.Object;
 
 Scenes.Register();
@@ -16,8 +17,7 @@ for (string line; (line = Console.ReadLine()) != null;) {
     if (line.Trim() == "click") {
         Object.FindObjectOfType<MenuScript>()?.ResetScore();
     } else if (float.TryParse(words.FirstOrDefault(), NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out var seconds) && !keys.Contains(null)) {
-        Input.held = keys.Select(k => k.Value).ToHashSet();
-        for (int i = 0; i < MathF.Round(seconds / 0.02f); i++) Engine.Frame();
+        Run(seconds, keys.Select(k => k.Value).ToArray());
     } else {
         Console.Error.WriteLine($"skipped: {line}");
         continue;
@@ -35,5 +35,3 @@ for (string line; (line = Console.ReadLine()) != null;) {
 }
 
 static KeyCode? Key(string word) => Enum.TryParse(word is "Space" or "Mouse0" ? word : word + "Arrow", out KeyCode key) ? key : null;
-
-static T[] Find<T>() where T : Object => (T[])Object.FindObjectsOfType(typeof(T));

@@ -1,4 +1,5 @@
 // The host's part: the scenes and prefabs, wired as Unity's inspector would. The screen is 16 x 10 around (0, 0).
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,6 +12,14 @@ public static class Scenes {
         SceneManager.scenes["Menu"] = Menu;
         SceneManager.scenes["Game"] = Game;
     }
+
+    // Holds the keys for that many seconds of 0.02 s frames.
+    public static void Run(float seconds, params KeyCode[] keys) {
+        Input.held = keys.ToHashSet();
+        for (int i = 0; i < System.MathF.Round(seconds / 0.02f); i++) Engine.Frame();
+    }
+
+    public static T[] Find<T>() where T : Object => (T[])Object.FindObjectsOfType(typeof(T));
 
     static T Add<T>() where T : Component, new() => new GameObject().AddComponent<T>();
 

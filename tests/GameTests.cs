@@ -2,16 +2,11 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Scenes;
 
 // One class: xunit runs these one at a time, as the static engine needs.
 public class GameTests {
     static T One<T>() where T : Object => Object.FindObjectOfType<T>();
-    static T[] All<T>() where T : Object => (T[])Object.FindObjectsOfType(typeof(T));
-
-    static void Run(float seconds, params KeyCode[] keys) {
-        Input.held = keys.ToHashSet();
-        for (int i = 0; i < System.MathF.Round(seconds / 0.02f); i++) Engine.Frame();
-    }
 
     static void Load(string scene) {
         Scenes.Register();
@@ -47,10 +42,10 @@ public class GameTests {
         var manager = One<GameManager>();
         foreach (var (passed, ufos) in new[] { (0, 1), (5, 2), (14, 3) }) {
             manager.wavesPassed = passed;
-            foreach (var enemy in All<AIHealth>()) enemy.damage(2);
+            foreach (var enemy in Find<AIHealth>()) enemy.damage(2);
             Run(3.7f);
             Assert.Equal($"{passed + 1}", manager.scoreText.text);
-            Assert.Equal(ufos, All<UFO>().Select(u => manager.spawnPositions.MinBy(s => Vector2.Distance(s, u.transform.position))).Distinct().Count());
+            Assert.Equal(ufos, Find<UFO>().Select(u => manager.spawnPositions.MinBy(s => Vector2.Distance(s, u.transform.position))).Distinct().Count());
         }
     }
 
@@ -69,12 +64,12 @@ public class GameTests {
         Load("Game");
         var player = One<Player>();
         Run(0.02f, KeyCode.Mouse0);
-        Assert.Equal(player.firePoint.position, Assert.Single(All<Bullet>()).transform.position);
-        var fired = Enumerable.Range(0, 50).SelectMany(_ => { Run(0.02f, KeyCode.Space); return All<Bullet>(); });
+        Assert.Equal(player.firePoint.position, Assert.Single(Find<Bullet>()).transform.position);
+        var fired = Enumerable.Range(0, 50).SelectMany(_ => { Run(0.02f, KeyCode.Space); return Find<Bullet>(); });
         Assert.Equal(4, fired.Distinct().Count());
         player.damage(3);
         Run(1f, KeyCode.Space);
-        Assert.Empty(All<Bullet>());
+        Assert.Empty(Find<Bullet>());
     }
 
     [Fact]
@@ -83,12 +78,12 @@ public class GameTests {
         var enemy = One<AIHealth>();
         Object.Instantiate(One<Player>().bullet, enemy.transform.position, default);
         Run(0.02f);
-        Assert.Equal((1, 1), (enemy.health, All<Bullet>().Length));
+        Assert.Equal((1, 1), (enemy.health, Find<Bullet>().Length));
         Run(0.1f);
-        Assert.Empty(All<Bullet>());
+        Assert.Empty(Find<Bullet>());
         Object.Instantiate(One<Player>().bullet, Vector2.zero, Quaternion.Euler(0, 0, 90));
         Run(0.6f);
-        Assert.Empty(All<Bullet>());
+        Assert.Empty(Find<Bullet>());
     }
 
     [Fact]
@@ -102,8 +97,8 @@ public class GameTests {
         enemy.damage(1);
         Run(0.32f);
         Assert.DoesNotContain(enemy.toDisable.Append(sprite), b => b.enabled);
-        for (int i = 0; i < 100 && All<AIHealth>().Any(); i++) Engine.Frame();
-        Assert.Equal((0, 0), (All<AIHealth>().Length, GameManager.aliveEnemies));
+        for (int i = 0; i < 100 && Find<AIHealth>().Any(); i++) Engine.Frame();
+        Assert.Equal((0, 0), (Find<AIHealth>().Length, GameManager.aliveEnemies));
     }
 
     [Fact]
