@@ -37,7 +37,7 @@ public class Player : MonoBehaviour {
          if (canShoot && (Input.GetKey(KeyCode.Space) || Input.GetKey(KeyCode.Mouse0))) {
             if (health > 0) {
                 shootSound.Play();
-                GameObject bul = Instantiate(bullet, firePoint.position, firePoint.rotation);
+                Instantiate(bullet, firePoint.position, firePoint.rotation);
                 canShoot = false;
                 StartCoroutine(enableCanShoot());
             }
